@@ -1,0 +1,30 @@
+/*
+ * WCF service contracts that the local service calls on the tray. Tray implements each operation,
+ * covering shutdown, the folder picker, language and logging.
+ */
+using System.ServiceModel;
+using DSATray.ViewModels;
+using Intel.DSA.CommonCore.Models;
+
+namespace DSATray.TrayCommunicationService
+{
+    [ServiceContract]
+    public interface ITrayControl
+    {
+        [OperationContract]
+        void Stop();
+    }
+
+    [ServiceContract]
+    public interface ISettingsSupport
+    {
+        [OperationContract]
+        void OpenFolderDialog();
+
+        [OperationContract]
+        void UpdateLanguage();
+
+        [OperationContract]
+        void RestartLogging();
+    }
+}
