@@ -53,7 +53,7 @@ namespace DSATray
         /// <summary>
         /// Property to expose the culture setting
         /// </summary>
-        public string CultureSetting { get; set; }
+        public string CultureSetting { get => _cultureSetting; set => _cultureSetting = value; }
 
         /// <summary>
         /// Property to expose the users UI culture setting

@@ -10,9 +10,8 @@ using System;
 using System.Diagnostics;
 using System.Windows;
 using DSATray.Resources;
-using Intel.DSA.CommonCore.Global;
+using static Intel.DSA.CommonCore.Global;
 using Intel.DSA.CommonCore.Helpers;
-using DSALogging = Intel.DSA.CommonCore.Global.Logging;
 
 namespace DSATray.Notifications
 {

@@ -27,4 +27,12 @@ namespace DSATray.TrayCommunicationService
         [OperationContract]
         void RestartLogging();
     }
+
+    /// <summary>
+    /// The contract that the tray hosts: every operation the service may call on it.
+    /// </summary>
+    [ServiceContract]
+    public interface ITray : ITrayControl, ISettingsSupport
+    {
+    }
 }

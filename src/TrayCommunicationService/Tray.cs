@@ -9,11 +9,9 @@
 using System;
 using System.ServiceModel;
 using System.Windows;
-using DSALogging = Intel.DSA.CommonCore.Global.Logging;
 using DSATray.Resources;
 using DSATray.TrayCommunicationService;
 using Intel.DSA.CommonCore.Controllers.Computer;
-using Intel.DSA.CommonCore.Global;
 using Intel.DSA.CommonCore.Helpers;
 using WPFLocalizeExtension.Engine;
 using Application = System.Windows.Application;
@@ -22,6 +20,8 @@ using Intel.DSA.CommonCore.Models;
 
 namespace DSATray.TrayCommunicationService
 {
+    // Imported inside the namespace, so that Global.Localization is found before System.Windows.Localization.
+    using static Intel.DSA.CommonCore.Global;
     public class Tray : ITray, ITrayControl, ISettingsSupport
     {
         /// <summary>
@@ -119,7 +119,7 @@ namespace DSATray.TrayCommunicationService
                 }
                 catch (Exception exception)
                 {
-                    DSALogging.TraceError($"Setting language failed for {culture}", exception, GetType(), nameof(UpdateLanguage));
+                    Logging.TraceError($"Setting language failed for {culture}", exception, GetType(), nameof(UpdateLanguage));
                 }
             }));
         }
@@ -130,7 +130,7 @@ namespace DSATray.TrayCommunicationService
             var logPath = settings.GetDsaLogDirectory();
             // The log directory is read again here, so a changed log location takes effect on
             // restart, with output going to Tray.log.
-            DSALogging.Initialize(logPath, "Tray.log", false, true);
+            Logging.Initialize(logPath, "Tray.log", false, true);
         }
 
         public void Stop()

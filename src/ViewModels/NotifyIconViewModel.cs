@@ -5,12 +5,13 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using static Intel.DSA.CommonCore.Global;
 using Intel.DSA.CommonCore.Helpers;
 using Intel.DSA.CommonCore.Resources;
 
 namespace DSATray.ViewModels
 {
+    // Imported inside the namespace, so that Global.Localization is found before System.Windows.Localization.
+    using static Intel.DSA.CommonCore.Global;
     /// <summary>
     /// Bound as the tray icon's DataContext; App replaces the whole instance to refresh the menu
     /// and sets TrayIconState on the UI thread.
@@ -87,13 +88,10 @@ namespace DSATray.ViewModels
             {
                 // Each get returns a new command object; this works because the binding reads the
                 // property only when the menu is built.
-                return new DelegateCommand
+                return new RelayCommand(_ =>
                 {
-                    CommandAction = () =>
-                    {
-                        Process.Start(GetDsaUrl());
-                    }
-                };
+                    Process.Start(GetDsaUrl());
+                });
             }
         }
 
@@ -104,7 +102,7 @@ namespace DSATray.ViewModels
         {
             get
             {
-                return new DelegateCommand {CommandAction = () => { Process.Start(GetFaqUrl()); }};
+                return new RelayCommand(_ => { Process.Start(GetFaqUrl()); });
             }
         }
 
@@ -115,10 +113,7 @@ namespace DSATray.ViewModels
         {
             get
             {
-                return new DelegateCommand
-                {
-                    CommandAction = () => { Process.Start(GetSupportUrl()); }
-                };
+                return new RelayCommand(_ => { Process.Start(GetSupportUrl()); });
             }
         }
 
@@ -129,9 +124,7 @@ namespace DSATray.ViewModels
         {
             get
             {
-                return new DelegateCommand
-                {
-                    CommandAction = () =>
+                return new RelayCommand(_ =>
                                     {
                                         // Process.Start throws when the path or URL cannot be
                                         // opened; the error is logged and the menu click is
@@ -156,8 +149,7 @@ namespace DSATray.ViewModels
                                         {
                                             Logging.TraceError("Unable to run ICIP Command", e, GetType(), "DcaToggleOptInCommand");
                                         }
-                                    }
-                };
+                                    });
             }
         }
 
@@ -168,13 +160,10 @@ namespace DSATray.ViewModels
         {
             get
             {
-                return new DelegateCommand
-                {
-                    CommandAction = () =>
+                return new RelayCommand(_ =>
                                     {
                                         Application.Current.Shutdown();
-                                    }
-                };
+                                    });
             }
         }
 
