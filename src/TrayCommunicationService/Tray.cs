@@ -22,6 +22,7 @@ namespace DSATray.TrayCommunicationService
 {
     // Imported inside the namespace, so that Global.Localization is found before System.Windows.Localization.
     using static Intel.DSA.CommonCore.Global;
+
     public class Tray : ITray, ITrayControl, ISettingsSupport
     {
         /// <summary>

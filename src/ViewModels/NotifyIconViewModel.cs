@@ -12,6 +12,7 @@ namespace DSATray.ViewModels
 {
     // Imported inside the namespace, so that Global.Localization is found before System.Windows.Localization.
     using static Intel.DSA.CommonCore.Global;
+
     /// <summary>
     /// Bound as the tray icon's DataContext; App replaces the whole instance to refresh the menu
     /// and sets TrayIconState on the UI thread.
