@@ -31,7 +31,7 @@ namespace Intel.DSA.CommonCore.Helpers
         /// </summary>
         public string GetCultureFromLanguageSetting(LanguageSetting setting, string systemCulture)
         {
-            string culture = setting == null || setting.UseSystemLanguage ? systemCulture : setting.Culture;
+            string culture = setting.UseSystemLanguage ? systemCulture : setting.Culture;
             return SupportedCultures.FirstOrDefault(supported => string.Equals(supported, culture, StringComparison.OrdinalIgnoreCase)) ?? DEFAULT_CULTURE;
         }
     }
