@@ -146,6 +146,15 @@ namespace DSATray
                         _trayCommunicationHost.Close();
                     }
                 }
+                catch (Exception ex)
+                {
+                    // A Close that throws or times out must not stop the icon and logger clean-up
+                    // below.
+                    if (Global.Logging.IsActive)
+                    {
+                        Global.Logging.TraceError("Failed to close tray communication host", ex, GetType(), MethodBase.GetCurrentMethod().Name);
+                    }
+                }
                 finally
                 {
                     // Runs even if Close threw, so a host that is still not Closed is torn down
@@ -394,172 +403,181 @@ namespace DSATray
             }
 
             //This method is running on a background thread - any non-ui thread actions need to be on the ui dispatcher thread
-            _pollingFailedEndpointMissing = false;
-
-            // A negative count is treated as having no scan result: the tooltip is cleared and the
-            // icon falls back to NoState.
-            if (lastCheckDetails.AvailableUpdates >= 0)
+            // Anything that fails after the service call is logged here so the reschedule below
+            // still runs and polling goes on.
+            try
             {
-                // The tooltip and icon are bound to UI objects, so they must be set on the
-                // dispatcher thread; Invoke blocks this poll thread until that is done.
-                this.Dispatcher.Invoke(() =>
-                                       {
-                                           _tb.ToolTipText = GetToolTipText(lastCheckDetails.AvailableUpdates);
+                _pollingFailedEndpointMissing = false;
 
-                                           if (lastCheckDetails.AvailableUpdates > 0)
+                // A negative count is treated as having no scan result: the tooltip is cleared and the
+                // icon falls back to NoState.
+                if (lastCheckDetails.AvailableUpdates >= 0)
+                {
+                    // The tooltip and icon are bound to UI objects, so they must be set on the
+                    // dispatcher thread; Invoke blocks this poll thread until that is done.
+                    this.Dispatcher.Invoke(() =>
                                            {
-                                               // State changes are logged only when the state
-                                               // actually moves, so a poll every second does not
-                                               // fill the log.
-                                               if (((NotifyIconViewModel)_tb.DataContext).TrayIconState !=
-                                                   TrayState.UpdatesAvailable)
+                                               _tb.ToolTipText = GetToolTipText(lastCheckDetails.AvailableUpdates);
+
+                                               if (lastCheckDetails.AvailableUpdates > 0)
                                                {
-                                                   Global.Logging.TraceInformation("Setting icon to updates available", GetType(), MethodBase.GetCurrentMethod().Name);
-                                               }
+                                                   // State changes are logged only when the state
+                                                   // actually moves, so a poll every second does not
+                                                   // fill the log.
+                                                   if (((NotifyIconViewModel)_tb.DataContext).TrayIconState !=
+                                                       TrayState.UpdatesAvailable)
+                                                   {
+                                                       Global.Logging.TraceInformation("Setting icon to updates available", GetType(), MethodBase.GetCurrentMethod().Name);
+                                                   }
 
-                                               ((NotifyIconViewModel)_tb.DataContext).TrayIconState = TrayState.UpdatesAvailable;
-                                           }
-                                           else
-                                           {
-                                               if (((NotifyIconViewModel)_tb.DataContext).TrayIconState != TrayState.UpToDate)
+                                                   ((NotifyIconViewModel)_tb.DataContext).TrayIconState = TrayState.UpdatesAvailable;
+                                               }
+                                               else
                                                {
-                                                   Global.Logging.TraceInformation("Setting icon to up to date", GetType(), MethodBase.GetCurrentMethod().Name);
+                                                   if (((NotifyIconViewModel)_tb.DataContext).TrayIconState != TrayState.UpToDate)
+                                                   {
+                                                       Global.Logging.TraceInformation("Setting icon to up to date", GetType(), MethodBase.GetCurrentMethod().Name);
+                                                   }
+
+                                                   ((NotifyIconViewModel)_tb.DataContext).TrayIconState = TrayState.UpToDate;
                                                }
-
-                                               ((NotifyIconViewModel)_tb.DataContext).TrayIconState = TrayState.UpToDate;
-                                           }
-                                       });
-                // A missing or unparsable value counts as never notified, so the first time
-                // updates are seen the user is notified at once.
-                if (Int64.TryParse(Global.Registry.GetStringValue(RegistryHive.CurrentUser, "Software\\Intel\\Driver and Support Assistant", "lastNotified"), out var lastNotifiedTicks) == false)
-                {
-                    lastNotifiedTicks = DateTime.MinValue.Ticks;
-                }
-
-                NotificationFrequencyEnum frequency = (new SettingsReadController()).GetNotificationFrequency();
-                // The earliest time the next notification is allowed; for example, a notification
-                // sent at tick T with Daily selected allows the next one after T +
-                // 864,000,000,000.
-                long lastAllowedTicks = lastNotifiedTicks;
-                bool alwaysNotify = false;
-                bool checkUpdateList = false;
-                // Any frequency value not listed adds nothing, so lastAllowedTicks equals
-                // lastNotifiedTicks and a notification is allowed on any poll after the last one.
-                switch (frequency)
-                {
-                    // Always only sets a flag: the block below is skipped entirely and this branch
-                    // never sends a notification itself.
-                    case NotificationFrequencyEnum.Always:
-                        //Skip all these checks
-                        alwaysNotify = true;
-                        break;
-                    // NewUpdatesOnly notifies once a day like Daily, and between those times it
-                    // still notifies when an update id appears that was not in the previous list.
-                    case NotificationFrequencyEnum.NewUpdatesOnly:
-                        // Once per day = 864,000,000,000 ticks
-                        lastAllowedTicks += TimeSpan.TicksPerDay;
-
-                        // Check list of updates
-                        checkUpdateList = true;
-                        break;
-                    case NotificationFrequencyEnum.Daily:
-                        // Once per day = 864,000,000,000 ticks
-                        lastAllowedTicks += TimeSpan.TicksPerDay;
-                        break;
-                    case NotificationFrequencyEnum.Weekly:
-                        //Once per week = 6,048,000,000,000 ticks
-                        lastAllowedTicks += TimeSpan.TicksPerDay * 7;
-
-                        break;
-                }
-
-                if (alwaysNotify == false)
-                {
-
-                    //Update Notifications are only sent if there are updates available
-                    if (lastCheckDetails.AvailableUpdates > 0)
+                                           });
+                    // A missing or unparsable value counts as never notified, so the first time
+                    // updates are seen the user is notified at once.
+                    if (Int64.TryParse(Global.Registry.GetStringValue(RegistryHive.CurrentUser, "Software\\Intel\\Driver and Support Assistant", "lastNotified"), out var lastNotifiedTicks) == false)
                     {
-                        //If there are updates available, then we need to notify the user if
-                        //1) They are not supposed to be notified more (frequency checks)
-                        //2) They haven't been notified recently (ok, this is true by the previous rule, but still verify)
-                        //3) If we haven't notified them in this time period
-                        if (DateTime.UtcNow.Ticks > lastAllowedTicks)
+                        lastNotifiedTicks = DateTime.MinValue.Ticks;
+                    }
+
+                    NotificationFrequencyEnum frequency = (new SettingsReadController()).GetNotificationFrequency();
+                    // The earliest time the next notification is allowed; for example, a notification
+                    // sent at tick T with Daily selected allows the next one after T +
+                    // 864,000,000,000.
+                    long lastAllowedTicks = lastNotifiedTicks;
+                    bool alwaysNotify = false;
+                    bool checkUpdateList = false;
+                    // Any frequency value not listed adds nothing, so lastAllowedTicks equals
+                    // lastNotifiedTicks and a notification is allowed on any poll after the last one.
+                    switch (frequency)
+                    {
+                        // Always only sets a flag: the block below is skipped entirely and this branch
+                        // never sends a notification itself.
+                        case NotificationFrequencyEnum.Always:
+                            //Skip all these checks
+                            alwaysNotify = true;
+                            break;
+                        // NewUpdatesOnly notifies once a day like Daily, and between those times it
+                        // still notifies when an update id appears that was not in the previous list.
+                        case NotificationFrequencyEnum.NewUpdatesOnly:
+                            // Once per day = 864,000,000,000 ticks
+                            lastAllowedTicks += TimeSpan.TicksPerDay;
+
+                            // Check list of updates
+                            checkUpdateList = true;
+                            break;
+                        case NotificationFrequencyEnum.Daily:
+                            // Once per day = 864,000,000,000 ticks
+                            lastAllowedTicks += TimeSpan.TicksPerDay;
+                            break;
+                        case NotificationFrequencyEnum.Weekly:
+                            //Once per week = 6,048,000,000,000 ticks
+                            lastAllowedTicks += TimeSpan.TicksPerDay * 7;
+
+                            break;
+                    }
+
+                    if (alwaysNotify == false)
+                    {
+
+                        //Update Notifications are only sent if there are updates available
+                        if (lastCheckDetails.AvailableUpdates > 0)
                         {
-                            Global.Logging.TraceInformation(string.Format("lastCheckDetails.AvailableUpdates: {0}", lastCheckDetails.AvailableUpdates), GetType(), MethodBase.GetCurrentMethod().Name);
-                            string lastNotifiedTicksString = lastNotifiedTicks == DateTime.MinValue.Ticks ? "never" : string.Format("{0} (UTC)", new DateTime(lastNotifiedTicks, DateTimeKind.Utc));
-                            Global.Logging.TraceInformation(string.Format("lastNotifiedTicks: {0} ({1})", lastNotifiedTicks, lastNotifiedTicksString), GetType(), MethodBase.GetCurrentMethod().Name);
-
-                            NotifyUser(lastCheckDetails.AvailableUpdates);
-                            // The time and the id list are saved only after NotifyUser returns; if
-                            // it throws, nothing is saved, and the user is asked again on a later
-                            // poll.
-                            Global.Registry.SetStringValue(RegistryHive.CurrentUser, "Software\\Intel\\Driver and Support Assistant", "lastNotified", DateTime.UtcNow.Ticks.ToString());
-                            Global.Registry.SetStringValue(RegistryHive.CurrentUser, "Software\\Intel\\Driver and Support Assistant", "updateIds", lastCheckDetails.UpdateIds);
-                        }
-                        else if (checkUpdateList)
-                        {
-                            //User has chosen to only be notified if new updates become available
-                            string previousUpdateIds = Global.Registry.GetStringValue(RegistryHive.CurrentUser, "Software\\Intel\\Driver and Support Assistant", "updateIds");
-                            bool hasNew = true;
-                            // With no saved list, every current update counts as new.
-                            if (!string.IsNullOrEmpty(previousUpdateIds))
-                            {
-                                // The ids form a ';'-separated list with an optional trailing ';'.
-                                // Comparison is exact and case-sensitive; for example, "a;b;"
-                                // against a saved "a;" finds b as new.
-                                string[] checkList = lastCheckDetails.UpdateIds.TrimEnd(';').Split(';');
-                                string[] baseList = previousUpdateIds.TrimEnd(';').Split(';');
-
-                                foreach (string checkId in checkList)
-                                {
-                                    // Set again for each id, and the loop stops at the first id
-                                    // that has no match, so hasNew is true only if some current id
-                                    // is missing from the saved list.
-                                    hasNew = true;
-                                    foreach (string baseId in baseList)
-                                    {
-                                        if (checkId == baseId)
-                                        {
-                                            hasNew = false;
-                                        }
-                                    }
-
-                                    if (hasNew)
-                                    {
-                                        break;
-                                    }
-                                }
-                            }
-
-                            if (hasNew)
+                            //If there are updates available, then we need to notify the user if
+                            //1) They are not supposed to be notified more (frequency checks)
+                            //2) They haven't been notified recently (ok, this is true by the previous rule, but still verify)
+                            //3) If we haven't notified them in this time period
+                            if (DateTime.UtcNow.Ticks > lastAllowedTicks)
                             {
                                 Global.Logging.TraceInformation(string.Format("lastCheckDetails.AvailableUpdates: {0}", lastCheckDetails.AvailableUpdates), GetType(), MethodBase.GetCurrentMethod().Name);
                                 string lastNotifiedTicksString = lastNotifiedTicks == DateTime.MinValue.Ticks ? "never" : string.Format("{0} (UTC)", new DateTime(lastNotifiedTicks, DateTimeKind.Utc));
                                 Global.Logging.TraceInformation(string.Format("lastNotifiedTicks: {0} ({1})", lastNotifiedTicks, lastNotifiedTicksString), GetType(), MethodBase.GetCurrentMethod().Name);
 
                                 NotifyUser(lastCheckDetails.AvailableUpdates);
+                                // The time and the id list are saved only after NotifyUser returns; if
+                                // it throws, nothing is saved, and the user is asked again on a later
+                                // poll.
                                 Global.Registry.SetStringValue(RegistryHive.CurrentUser, "Software\\Intel\\Driver and Support Assistant", "lastNotified", DateTime.UtcNow.Ticks.ToString());
                                 Global.Registry.SetStringValue(RegistryHive.CurrentUser, "Software\\Intel\\Driver and Support Assistant", "updateIds", lastCheckDetails.UpdateIds);
+                            }
+                            else if (checkUpdateList)
+                            {
+                                //User has chosen to only be notified if new updates become available
+                                string previousUpdateIds = Global.Registry.GetStringValue(RegistryHive.CurrentUser, "Software\\Intel\\Driver and Support Assistant", "updateIds");
+                                bool hasNew = true;
+                                // With no saved list, every current update counts as new.
+                                if (!string.IsNullOrEmpty(previousUpdateIds))
+                                {
+                                    // The ids form a ';'-separated list with an optional trailing ';'.
+                                    // Comparison is exact and case-sensitive; for example, "a;b;"
+                                    // against a saved "a;" finds b as new.
+                                    string[] checkList = lastCheckDetails.UpdateIds.TrimEnd(';').Split(';');
+                                    string[] baseList = previousUpdateIds.TrimEnd(';').Split(';');
+
+                                    foreach (string checkId in checkList)
+                                    {
+                                        // Set again for each id, and the loop stops at the first id
+                                        // that has no match, so hasNew is true only if some current id
+                                        // is missing from the saved list.
+                                        hasNew = true;
+                                        foreach (string baseId in baseList)
+                                        {
+                                            if (checkId == baseId)
+                                            {
+                                                hasNew = false;
+                                            }
+                                        }
+
+                                        if (hasNew)
+                                        {
+                                            break;
+                                        }
+                                    }
+                                }
+
+                                if (hasNew)
+                                {
+                                    Global.Logging.TraceInformation(string.Format("lastCheckDetails.AvailableUpdates: {0}", lastCheckDetails.AvailableUpdates), GetType(), MethodBase.GetCurrentMethod().Name);
+                                    string lastNotifiedTicksString = lastNotifiedTicks == DateTime.MinValue.Ticks ? "never" : string.Format("{0} (UTC)", new DateTime(lastNotifiedTicks, DateTimeKind.Utc));
+                                    Global.Logging.TraceInformation(string.Format("lastNotifiedTicks: {0} ({1})", lastNotifiedTicks, lastNotifiedTicksString), GetType(), MethodBase.GetCurrentMethod().Name);
+
+                                    NotifyUser(lastCheckDetails.AvailableUpdates);
+                                    Global.Registry.SetStringValue(RegistryHive.CurrentUser, "Software\\Intel\\Driver and Support Assistant", "lastNotified", DateTime.UtcNow.Ticks.ToString());
+                                    Global.Registry.SetStringValue(RegistryHive.CurrentUser, "Software\\Intel\\Driver and Support Assistant", "updateIds", lastCheckDetails.UpdateIds);
+                                }
                             }
                         }
                     }
                 }
-            }
-            else
-            {
-                // Runs when the service reports a negative count: the tooltip is cleared and the
-                // icon goes back to the default state.
-                this.Dispatcher.Invoke(() =>
-                                       {
-                                           _tb.ToolTipText = null;
-
-                                           if (((NotifyIconViewModel)_tb.DataContext).TrayIconState != TrayState.NoState)
+                else
+                {
+                    // Runs when the service reports a negative count: the tooltip is cleared and the
+                    // icon goes back to the default state.
+                    this.Dispatcher.Invoke(() =>
                                            {
-                                               Global.Logging.TraceInformation("Setting icon to no state", GetType(), MethodBase.GetCurrentMethod().Name);
-                                           }
+                                               _tb.ToolTipText = null;
 
-                                           ((NotifyIconViewModel) _tb.DataContext).TrayIconState = TrayState.NoState;
-                                       });
+                                               if (((NotifyIconViewModel)_tb.DataContext).TrayIconState != TrayState.NoState)
+                                               {
+                                                   Global.Logging.TraceInformation("Setting icon to no state", GetType(), MethodBase.GetCurrentMethod().Name);
+                                               }
+
+                                               ((NotifyIconViewModel) _tb.DataContext).TrayIconState = TrayState.NoState;
+                                           });
+                }
+            }
+            catch (Exception e)
+            {
+                Global.Logging.TraceError("Failed to process last scan details", e, GetType(), MethodBase.GetCurrentMethod().Name);
             }
 
             //Do again later: create task that waits N ms and then task.run(checkfornewscan()
