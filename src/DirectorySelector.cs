@@ -26,13 +26,12 @@ namespace DSATray
             // The dialog is disposed when the method returns, whichever way it leaves.
             using(var folderBrowserDialog = new FolderBrowserDialog())
             {
-                // The starting path is used only when it exists, and the description is set only
-                // in that case too.
+                // The starting path is used only when it exists; the description is always set.
                 if (!String.IsNullOrWhiteSpace(currentSelectedDirectory) && Directory.Exists(currentSelectedDirectory))
                 {
                     folderBrowserDialog.SelectedPath = currentSelectedDirectory;
-                    folderBrowserDialog.Description = Resources.Resources.PleaseSelectFolder;
                 }
+                folderBrowserDialog.Description = Resources.Resources.PleaseSelectFolder;
 
                 //Using a modal dialog is required to make the folder browser modal to the application. However the browser 
                 //dlg can't be made always on top so we create a form, make that always on top, and use that as the parent
