@@ -449,7 +449,7 @@ namespace DSATray
                         lastNotifiedTicks = DateTime.MinValue.Ticks;
                     }
 
-                    NotificationFrequencyEnum frequency = (new SettingsReadController()).GetNotificationFrequency();
+                    NotificationFrequencyEnum frequency = new SettingsReadController().GetNotificationFrequency();
                     // The earliest time the next notification is allowed; for example, a notification
                     // sent at tick T with Daily selected allows the next one after T +
                     // 864,000,000,000.

@@ -97,7 +97,7 @@ namespace DSATray.TrayCommunicationService
             }
             catch (Exception exception)
             {
-                Logging.TraceError($"Failed to get user's language setting. Falling back to English", exception, GetType(), nameof(UpdateLanguage));
+                Logging.TraceError("Failed to get user's language setting. Falling back to English", exception, GetType(), nameof(UpdateLanguage));
             }
 
             // The setting is read before dispatching, so a read failure only falls back to English

@@ -50,25 +50,25 @@ namespace DSATray.ViewModels
 
                 //a resource was found, so the item names are properly localized, set them since WPF Localize extension is not working for this file 
                 //Note: had issues with this file being the only file not getting correct localization
-                foreach (var item in returnMenu.Items)
+                foreach (MenuItem item in returnMenu.Items)
                 {
                     //switch through items, options are below
-                    switch (((MenuItem)item).Name)
+                    switch (item.Name)
                     {
                         case "CheckForNewDrivers":
-                            ((MenuItem)item).Header = Resources.Resources.CheckForNewDrivers;
+                            item.Header = Resources.Resources.CheckForNewDrivers;
                             break;
                         case "FrequentlyAskedQuestions":
-                            ((MenuItem)item).Header = Resources.Resources.FrequentlyAskedQuestions;
+                            item.Header = Resources.Resources.FrequentlyAskedQuestions;
                             break;
                         case "GetSupport":
-                            ((MenuItem)item).Header = Resources.Resources.GetSupport;
+                            item.Header = Resources.Resources.GetSupport;
                             break;
                         case "ProductImprovementOptIn":
-                            ((MenuItem)item).Header = Resources.Resources.ProductImprovementOptIn;
+                            item.Header = Resources.Resources.ProductImprovementOptIn;
                             break;
                         case "Exit":
-                            ((MenuItem)item).Header = Resources.Resources.Exit;
+                            item.Header = Resources.Resources.Exit;
                             break;
                         default:
                             //do nothing
