@@ -7,7 +7,10 @@
  * the production or beta URL on the UI thread.
  */
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
+using System.Runtime.InteropServices;
 using System.Windows;
 using DSATray.Resources;
 using static Intel.DSA.CommonCore.Global;
@@ -21,10 +24,10 @@ namespace DSATray.Notifications
         /// The GUID identifies the Windows callback interface, and because it is IUnknown-based,
         /// calls bind by method order. Changing the order or the signature breaks activation.
         /// </summary>
-        [System.Runtime.InteropServices.ComImport]
-        [System.Runtime.InteropServices.ComVisible(true)]
-        [System.Runtime.InteropServices.InterfaceType(System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIUnknown)]
-        [System.Runtime.InteropServices.Guid("53E31837-6600-4A81-9395-75CFFE746F94")]
+        [ComImport]
+        [ComVisible(true)]
+        [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+        [Guid("53E31837-6600-4A81-9395-75CFFE746F94")]
         public interface INotificationActivationCallback
         {
             /// <summary>
@@ -32,10 +35,10 @@ namespace DSATray.Notifications
             /// fourth parameter (SizeParamIndex = 3), so exactly dataCount entries are marshalled.
             /// </summary>
             void Activate(
-                [System.Runtime.InteropServices.In, System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.LPWStr)] string appUserModelId,
-                [System.Runtime.InteropServices.In, System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.LPWStr)] string invokedArgs,
-                [System.Runtime.InteropServices.In, System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.LPArray, SizeParamIndex = 3)] NOTIFICATION_USER_INPUT_DATA[] data,
-                [System.Runtime.InteropServices.In, System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U4)] uint dataCount);
+                [In, MarshalAs(UnmanagedType.LPWStr)] string appUserModelId,
+                [In, MarshalAs(UnmanagedType.LPWStr)] string invokedArgs,
+                [In, MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 3)] NOTIFICATION_USER_INPUT_DATA[] data,
+                [In, MarshalAs(UnmanagedType.U4)] uint dataCount);
         }
 
         /// <summary>
@@ -45,9 +48,9 @@ namespace DSATray.Notifications
         [Serializable]
         public struct NOTIFICATION_USER_INPUT_DATA
         {
-            [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.LPWStr)]
+            [MarshalAs(UnmanagedType.LPWStr)]
             public string Key;
-            [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.LPWStr)]
+            [MarshalAs(UnmanagedType.LPWStr)]
             public string Value;
         }
 
@@ -62,7 +65,7 @@ namespace DSATray.Notifications
         public abstract void OnActivated(string arguments, NotificationUserInput userInput, string appUserModelId);
     }
 
-    public class NotificationUserInput : System.Collections.Generic.IReadOnlyDictionary<string, string>
+    public class NotificationUserInput : IReadOnlyDictionary<string, string>
     {
         /// <summary>
         /// Holds the marshalled array itself, so every lookup scans it rather than a hash table.
@@ -78,11 +81,11 @@ namespace DSATray.Notifications
         /// Linear search where the first match wins on duplicate keys. A missing key throws
         /// InvalidOperationException from First, not KeyNotFoundException.
         /// </summary>
-        public string this[string key] => System.Linq.Enumerable.First(_data, (NotificationActivator.NOTIFICATION_USER_INPUT_DATA i) => i.Key == key).Value;
+        public string this[string key] => _data.First(i => i.Key == key).Value;
 
-        public System.Collections.Generic.IEnumerable<string> Keys => System.Linq.Enumerable.Select(_data, (NotificationActivator.NOTIFICATION_USER_INPUT_DATA i) => i.Key);
+        public IEnumerable<string> Keys => _data.Select(i => i.Key);
 
-        public System.Collections.Generic.IEnumerable<string> Values => System.Linq.Enumerable.Select(_data, (NotificationActivator.NOTIFICATION_USER_INPUT_DATA i) => i.Value);
+        public IEnumerable<string> Values => _data.Select(i => i.Value);
 
         /// <summary>
         /// Counts raw entries, so duplicate keys are each counted.
@@ -91,12 +94,12 @@ namespace DSATray.Notifications
 
         public bool ContainsKey(string key)
         {
-            return System.Linq.Enumerable.Any(_data, (NotificationActivator.NOTIFICATION_USER_INPUT_DATA i) => i.Key == key);
+            return _data.Any(i => i.Key == key);
         }
 
-        public System.Collections.Generic.IEnumerator<System.Collections.Generic.KeyValuePair<string, string>> GetEnumerator()
+        public IEnumerator<KeyValuePair<string, string>> GetEnumerator()
         {
-            return System.Linq.Enumerable.Select(_data, (NotificationActivator.NOTIFICATION_USER_INPUT_DATA i) => new System.Collections.Generic.KeyValuePair<string, string>(i.Key, i.Value)).GetEnumerator();
+            return _data.Select(i => new KeyValuePair<string, string>(i.Key, i.Value)).GetEnumerator();
         }
 
         /// <summary>
@@ -127,9 +130,9 @@ namespace DSATray.Notifications
     /// ClassInterfaceType.None exposes only the implemented callback interface. The class GUID is
     /// the CLSID that COM uses to create this activator.
     /// </summary>
-    [System.Runtime.InteropServices.ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.None)]
-    [System.Runtime.InteropServices.ComSourceInterfaces(typeof(NotificationActivator.INotificationActivationCallback))]
-    [System.Runtime.InteropServices.Guid("233525E0-5434-46EF-B464-FD7E45E2E145"), System.Runtime.InteropServices.ComVisible(true)]
+    [ClassInterface(ClassInterfaceType.None)]
+    [ComSourceInterfaces(typeof(NotificationActivator.INotificationActivationCallback))]
+    [Guid("233525E0-5434-46EF-B464-FD7E45E2E145"), ComVisible(true)]
     public class DsaNotificationActivator : NotificationActivator
     {
         /// <summary>
@@ -140,10 +143,10 @@ namespace DSATray.Notifications
             Logging.TraceInformation("Notification handler triggered", GetType(), nameof(OnActivated));
 
             // COM calls can arrive off the UI thread, so the launch is marshalled to the
-            // dispatcher, and this call waits until Go returns.
-            System.Windows.Application.Current.Dispatcher.Invoke(new Action(Go));
+            // dispatcher, and this call waits until OpenDsaPage returns.
+            System.Windows.Application.Current.Dispatcher.Invoke(new Action(OpenDsaPage));
 
-            void Go()
+            void OpenDsaPage()
             {
                 // Process.Start with a URL opens it through the shell in the default browser.
                 // IsProdBuild picks between the production URL and the beta URL.
